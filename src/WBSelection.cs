@@ -1,6 +1,5 @@
 using CAPEOPENThermoAddin;
 using CAPE_OPEN_Thermo;
-using CAPE_OPEN_Thermo.General;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -429,7 +428,7 @@ class WBSelection
             selection = null;
         }
 
-        if (app != null)
+        if (app != null && System.Runtime.InteropServices.Marshal.IsComObject(app))
         {
             System.Runtime.InteropServices.Marshal.ReleaseComObject(app);
         }
@@ -470,15 +469,15 @@ class WBSelection
 
         // The selection and its Rows and Columns objects are released after the try, so they are
         // freed even when reading the counts throws.
-        if (selection != null)
+        if (selection != null && System.Runtime.InteropServices.Marshal.IsComObject(selection))
         {
             System.Runtime.InteropServices.Marshal.ReleaseComObject(selection);
         }
-        if (row != null)
+        if (row != null && System.Runtime.InteropServices.Marshal.IsComObject(row))
         {
             System.Runtime.InteropServices.Marshal.ReleaseComObject(row);
         }
-        if (col != null)
+        if (col != null && System.Runtime.InteropServices.Marshal.IsComObject(col))
         {
             System.Runtime.InteropServices.Marshal.ReleaseComObject(col);
         }

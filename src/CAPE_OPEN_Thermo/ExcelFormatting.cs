@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Globalization;
 using Microsoft.Office.Interop.Excel;
-using CAPE_OPEN_Thermo.General;
 using CAPE_OPEN_Thermo.Formatting;
 using System.Text;
 using System.Runtime.InteropServices;
@@ -219,10 +218,10 @@ namespace CAPE_OPEN_Thermo
                 case 0x800a07df:
                     msg = "#VALUE!";
                     break;
-                case 0x800a07ea:
+                case 0x800a07e7:
                     msg = "#REF!";
                     break;
-                case 0x800a07ef:
+                case 0x800a07ed:
                     msg = "#NAME?";
                     break;
                 case 0x800a07f4:
@@ -609,7 +608,7 @@ namespace CAPE_OPEN_Thermo
                 BringWindowToTop((IntPtr)wnd.Hwnd);
             }
             catch { }
-            if (wnd != null)
+            if (wnd != null && Marshal.IsComObject(wnd))
             {
                 System.Runtime.InteropServices.Marshal.ReleaseComObject(wnd);
             }

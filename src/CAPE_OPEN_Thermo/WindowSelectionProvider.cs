@@ -3,8 +3,39 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Office.Core;
+using static System.Windows.Forms.AxHost;
 namespace CAPE_OPEN_Thermo
 {
+    /// <summary>
+    /// Supplies the workbook and selection that ribbon commands act on. CurrentSelection may throw
+    /// when no usable selection exists, while TryCurrentSelection is the non-throwing variant, so
+    /// use it where a failure should not reach the caller.
+    /// </summary>
+    internal interface WindowSelectionProvider
+    {
+        /// <summary>
+        /// Get the workbook the control is in
+        /// </summary>
+        /// <param name="control"></param>
+        /// <returns></returns>
+        Workbook GetActiveWorkbook(IRibbonControl control);
+
+        /// <summary>
+        /// Get the current selection of the workbook
+        /// </summary>
+        /// <param name="wb"></param>
+        /// <param name="w"></param>
+        /// <returns></returns>
+        WBSelection CurrentSelection(Workbook wb, Window w);
+        /// <summary>
+        /// A non-throwing version of selection 
+        /// </summary>
+        /// <param name="wb"></param>
+        /// <param name="w"></param>
+        /// <returns></returns>
+        WBSelection TryCurrentSelection(Workbook wb, Window w);
+    }
+
     /// <summary>
     /// Keeps one selection per workbook, keyed by the workbook's IUnknown pointer, so that
     /// different wrappers of one workbook map to the same entry. The window is ignored.
@@ -77,9 +108,9 @@ namespace CAPE_OPEN_Thermo
             }
             // The caller owns the returned workbook; only the intermediate objects are released
             // here.
-            if (c != null)       Marshal.ReleaseComObject(c);
-            if (w != null)       Marshal.ReleaseComObject(w);
-            if (ws != null)      Marshal.ReleaseComObject(ws);
+            if (c != null && Marshal.IsComObject(c))   Marshal.ReleaseComObject(c);
+            if (w != null && Marshal.IsComObject(w))   Marshal.ReleaseComObject(w);
+            if (ws != null && Marshal.IsComObject(ws)) Marshal.ReleaseComObject(ws);
             return wb;
         }
 
@@ -117,11 +148,11 @@ namespace CAPE_OPEN_Thermo
                                 // The two objects are compared by reference identity of the
                                 // runtime wrappers.
                                 if ((object)wb == (object)vwb) create = true;
-                                Marshal.ReleaseComObject(vwb);
+                                if (Marshal.IsComObject(vwb)) Marshal.ReleaseComObject(vwb);
                             }
-                            Marshal.ReleaseComObject(pw);
+                            if (Marshal.IsComObject(pw)) Marshal.ReleaseComObject(pw);
                         }
-                        Marshal.ReleaseComObject(c);
+                        if (Marshal.IsComObject(c)) Marshal.ReleaseComObject(c);
                     }
                 }
                 if (create)
