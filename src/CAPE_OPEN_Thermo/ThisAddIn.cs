@@ -1,3 +1,6 @@
+using System;
+using System.Globalization;
+using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Excel;
 
 namespace CAPE_OPEN_Thermo
@@ -9,9 +12,36 @@ namespace CAPE_OPEN_Thermo
     {
         public Application Application { get; private set; }
 
+        /// <summary>
+        /// Excel 2013 and later show each workbook in its own window, so choices are kept per
+        /// window there and per workbook before.
+        /// </summary>
+        internal WindowSelectionProvider selectionProvider;
+
         public ThisAddIn(Application application)
         {
             Application = application;
+        }
+
+        /// <summary>
+        /// What Excel's add-in load calls.
+        /// </summary>
+        public void ThisAddIn_Startup(object sender, EventArgs e)
+        {
+            Globals.ThisAddIn = this;
+            if (double.Parse(Application.Version, CultureInfo.InvariantCulture) >= 15)
+            {
+                selectionProvider = new Office2013WindowSelectionProviderProvider();
+            }
+            else
+            {
+                selectionProvider = new Office2010WindowSelectionProviderProvider();
+            }
+        }
+
+        public IRibbonExtensibility CreateRibbonExtensibilityObject()
+        {
+            return new Ribbon();
         }
     }
 

@@ -108,6 +108,12 @@ namespace CAPE_OPEN_Thermo.Dialogs
             this.sel = sel;
             this.wb = wb;
 
+            foreach (string s in sel.equilibriumConditionListItems)
+            {
+                condition1List.Items.Add(s);
+                condition2List.Items.Add(s);
+            }
+
             foreach (string s in sel.compositionHistory)
             {
                 compositionFormula.Items.Add(s);
@@ -192,10 +198,6 @@ namespace CAPE_OPEN_Thermo.Dialogs
 
                 foreach (string s in sel.equilibriumConditionListItems)
                 {
-                    condition1List.Items.Add(s);
-                    condition2List.Items.Add(s);
-
-
                     // The match is case-insensitive, then the stored name takes the list's casing.
                     // Without this, the exact-match SelectedItem assignment below would find
                     // nothing.
@@ -579,7 +581,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                     {
                         // fix combo box
 
-                        if ((int)sel.unitPlacementType > headerRow)
+                        if ((int)sel.unitPlacementType >= headerRow)
                         {
                             sel.unitPlacementType = WBSelection.UnitPlacementType.NoUnit;
                         }
@@ -1343,6 +1345,9 @@ namespace CAPE_OPEN_Thermo.Dialogs
                         // Write array
 
                         exampleGrid.SuspendLayout();
+                        // The grid drops its columns here and binds anew below, so that it takes up the
+                        // columns rebuilt in between.
+                        exampleGrid.Columns.Clear();
 
                         exampleData.Rows.Clear();
                         exampleData.Columns.Clear();
@@ -1370,6 +1375,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                             exampleData.Rows.Add(exampleDataVals);
                         }
 
+                        exampleGrid.BindingContext = new BindingContext();
                         exampleGrid.ResumeLayout();
 
                         // Selecting the target area shows the user which cells the insert will
@@ -1399,6 +1405,9 @@ namespace CAPE_OPEN_Thermo.Dialogs
                         throw;
                     }
                     exampleGrid.SuspendLayout();
+                    // The grid drops its columns here and binds anew below, so that it takes up the
+                    // columns rebuilt in between.
+                    exampleGrid.Columns.Clear();
 
                     exampleData.Rows.Clear();
                     exampleData.Columns.Clear();
@@ -1408,6 +1417,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
 
                     exampleData.Rows.Add(new object[] { ex.Message });
 
+                    exampleGrid.BindingContext = new BindingContext();
                     exampleGrid.ResumeLayout();
                 }
                 finally

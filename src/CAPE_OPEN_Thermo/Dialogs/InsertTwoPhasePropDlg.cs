@@ -674,12 +674,12 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                         HeaderFormatterElementFormula fmla = new HeaderFormatterElementFormula(HeaderFormatterElementType.Compound, "CapeOpenCompounds");
                                         fmla.addStringArg(sel.selectedPackage);
                                         fmla.addArg();
-                                        fmla.addArg(indices1[idata_reduced]);
+                                        fmla.addArg(indices1[idata_reduced] + 1);
                                         hdf.add(fmla);
                                         fmla = new HeaderFormatterElementFormula(HeaderFormatterElementType.DerivCompound, "CapeOpenCompounds");
                                         fmla.addStringArg(sel.selectedPackage);
                                         fmla.addArg();
-                                        fmla.addArg(indices2[idata_reduced]);
+                                        fmla.addArg(indices2[idata_reduced] + 1);
                                         if (propertyHasDerivatives)
                                             hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.DerivPhase, derivativePhase.SelectedIndex == 2 || idata >= ncomp ? phase2Name : phase1Name));
                                         hdf.add(fmla);
@@ -689,7 +689,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                         HeaderFormatterElementFormula fmla = new HeaderFormatterElementFormula(HeaderFormatterElementType.Compound, "CapeOpenCompounds");
                                         fmla.addStringArg(sel.selectedPackage);
                                         fmla.addArg();
-                                        fmla.addArg(sel.compoundListItems[1 + (idata >= nCompounds ? idata - nCompounds : idata)]);
+                                        fmla.addArg(1 + (idata >= nCompounds ? idata - nCompounds : idata));
                                         hdf.add(fmla);
                                         if (propertyHasDerivatives)
                                             hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.DerivPhase, derivativePhase.SelectedIndex == 2 || idata >= nCompounds ? phase2Name : phase1Name));
@@ -1092,6 +1092,9 @@ namespace CAPE_OPEN_Thermo.Dialogs
                         // Columns are rebuilt on every pass because the block width changes with
                         // the options.
                         exampleGrid.SuspendLayout();
+                        // The grid drops its columns here and binds anew below, so that it takes up the
+                        // columns rebuilt in between.
+                        exampleGrid.Columns.Clear();
                         exampleData.Rows.Clear();
                         exampleData.Columns.Clear();
                         for (int col = 0; col < orienter.ColCount; ++col)
@@ -1111,6 +1114,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                             }
                             exampleData.Rows.Add(row);
                         }
+                        exampleGrid.BindingContext = new BindingContext();
                         exampleGrid.ResumeLayout();
 
                         //Reselect in excel
@@ -1144,10 +1148,14 @@ namespace CAPE_OPEN_Thermo.Dialogs
                     else
                     {
                         exampleGrid.SuspendLayout();
+                        // The grid drops its columns here and binds anew below, so that it takes up the
+                        // columns rebuilt in between.
+                        exampleGrid.Columns.Clear();
                         exampleData.Rows.Clear();
                         exampleData.Columns.Clear();
                         exampleData.Columns.Add().ReadOnly = true;
                         exampleData.Rows.Add(new object[] { ex.Message });
+                        exampleGrid.BindingContext = new BindingContext();
                         exampleGrid.ResumeLayout();
                     }
                 }
