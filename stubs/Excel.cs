@@ -40,7 +40,7 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         /// <summary>Excel's error value as Evaluate hands it back: 0x800A0000 + the error number.</summary>
-        public static int ErrorValue(int number)
+        static int ErrorValue(int number)
         {
             return unchecked((int)0x800A0000) + number;
         }
