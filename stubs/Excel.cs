@@ -299,7 +299,7 @@ namespace Microsoft.Office.Interop.Excel
                 double d;
                 if (value.StartsWith("=")) SetEach(ToEnglish(value), false);
                 else if (App.TryParseNumber(value, out d)) Value2 = d;
-                else SetEach(value, false);
+                else Value2 = value;
             }
         }
 

@@ -238,7 +238,6 @@ namespace CAPEOPENThermoAddin
                     .Concat(props.SelectMany(prop));
                 var conditions = (withT ? new[] { r.T } : new double[0]).Concat(withP ? new[] { r.P } : new double[0]);
 
-                var rows = new List<double[]>();
                 if (string.Equals(layout, "horizontal", StringComparison.OrdinalIgnoreCase))
                 {
                     var values = conditions.Concat(withOverall ? props.SelectMany(overall) : new double[0]);
@@ -252,6 +251,7 @@ namespace CAPEOPENThermoAddin
                     return flat;
                 }
                 if (!string.Equals(layout, "matrix", StringComparison.OrdinalIgnoreCase)) throw new ArgumentException("Unknown layout: " + layout);
+                var rows = new List<double[]>();
                 if (withOverall) rows.Add(conditions.Concat(phaseValues(1, z, overall)).ToArray());
                 for (int p = 0; withPhases && p < phases.Length; p++)
                 {
