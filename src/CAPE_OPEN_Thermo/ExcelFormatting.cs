@@ -274,13 +274,13 @@ namespace CAPE_OPEN_Thermo
                     object obj = value;
                     value = Services.GetServices(Globals.ThisAddIn.Application).ValueFromRange(obj);
                     Marshal.ReleaseComObject(obj);
-                    if (value is int)
-                    {
-                        ThrowExceptionForInt((int)value);
-                    }
                 }
                 catch (Exception)
                 {
+                }
+                if (value is int)
+                {
+                    ThrowExceptionForInt((int)value);
                 }
             }
             double result;
@@ -334,13 +334,13 @@ namespace CAPE_OPEN_Thermo
                     object obj = value;
                     value = Services.GetServices(Globals.ThisAddIn.Application).ValueFromRange(obj);
                     Marshal.ReleaseComObject(obj);
-                    if (value is int)
-                    {
-                        ThrowExceptionForInt((int)value);
-                    }
                 }
                 catch (Exception)
                 {
+                }
+                if (value is int)
+                {
+                    ThrowExceptionForInt((int)value);
                 }
             }
 

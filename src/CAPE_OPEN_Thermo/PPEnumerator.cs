@@ -42,14 +42,20 @@ namespace CAPE_OPEN_Thermo
                                 // Terminate is called only in that same case.
                                 u.Initialize();
                             }
-                            packageList = m.GetPropertyPackageList();
-                            if (u != null)
+                            try
                             {
-                                u.Terminate();
+                                packageList = m.GetPropertyPackageList();
                             }
-                            if (Marshal.IsComObject(m))
+                            finally
                             {
-                                Marshal.ReleaseComObject(m);
+                                if (u != null)
+                                {
+                                    u.Terminate();
+                                }
+                                if (Marshal.IsComObject(m))
+                                {
+                                    Marshal.ReleaseComObject(m);
+                                }
                             }
                         }
                         catch (Exception)
@@ -126,7 +132,9 @@ namespace CAPE_OPEN_Thermo
                                     l.Add(info);
                                 }
                             }
+                            k2.Close();
                         }
+                        k1.Close();
                     }
                 }
                 ppList = l.ToArray();

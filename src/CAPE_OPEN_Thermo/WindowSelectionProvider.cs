@@ -52,14 +52,15 @@ namespace CAPE_OPEN_Thermo
         WBSelection WindowSelectionProvider.CurrentSelection(Workbook wb, Window w)
         {
             WBSelection res;
-            // The reference count that GetIUnknownForObject adds is never released, so the pointer
-            // stays valid as a key.
+            // The reference that GetIUnknownForObject adds is kept for a new entry, so the pointer
+            // stays valid as a key; the ones added by later lookups are released.
             var k = Marshal.GetIUnknownForObject(wb);
             if (!wbSelection.TryGetValue(k, out res))
             {
                 res = new WBSelection();
                 wbSelection[k] = res;
             }
+            else Marshal.Release(k);
             return res;
         }
         WBSelection WindowSelectionProvider.TryCurrentSelection(Workbook wb, Window w)
@@ -67,6 +68,7 @@ namespace CAPE_OPEN_Thermo
             WBSelection res;
             var k = Marshal.GetIUnknownForObject(wb);
             wbSelection.TryGetValue(k, out res);
+            Marshal.Release(k);
             return res;
         }
     }
@@ -160,7 +162,9 @@ namespace CAPE_OPEN_Thermo
                     sel = new WBSelection();
                     ws[k] = sel;
                 }
+                else Marshal.Release(k);
             }
+            else Marshal.Release(k);
             return sel;
         }
 

@@ -145,11 +145,11 @@ namespace CAPE_OPEN_Thermo.Dialogs
             solutionTypeList.Items.Add("Normal");
             solutionTypeList.Items.Add("Retrograde");
 
-            if (solutionTypeList.Items.Contains("Normal"))
+            if (sel.phaseEquilibriumOptions.Contains("Normal"))
             {
                 solutionTypeList.SelectedIndex = 1;
             }
-            else if (solutionTypeList.Items.Contains("Retrograde"))
+            else if (sel.phaseEquilibriumOptions.Contains("Retrograde"))
             {
                 solutionTypeList.SelectedIndex = 2;
             }
@@ -1296,8 +1296,8 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                     if (!String.IsNullOrEmpty(units[i]))
                                     {
                                         headers[i].add(new HeaderFormatterElementString(HeaderFormatterElementType.UnitOfMeasure, units[i]));
-                                        results[dataColumn + i, 0] = headers[i].ToString();
                                     }
+                                    results[dataColumn + i, 0] = headers[i].ToString();
                                 }
                             }
                             else
@@ -1423,9 +1423,9 @@ namespace CAPE_OPEN_Thermo.Dialogs
                 finally
                 {
                     mute = false;
+                    // Releases the COM references registered through mustRelease during this pass.
+                    ReleaseCOMObjects();
                 }
-                // Releases the COM references registered through mustRelease during this pass.
-                ReleaseCOMObjects();
             }
         }
 

@@ -415,8 +415,8 @@ namespace CAPE_OPEN_Thermo.Dialogs
                 }
 
                 // 0 means the unit has no header slot. 1 means it goes with the property header,
-                // in an extra X slot at x 1. 2 means it goes with the compound header, in an extra
-                // Y slot at y 1.
+                // in an extra X slot just before the values. 2 means it goes with the compound
+                // header, in an extra Y slot at y 1.
                 int unitAxisAfterHeader = 0;
                 switch (sel.unitPlacementType)
                 {
@@ -817,7 +817,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                             }
                         }
                         // Unit cells go into the slots reserved while sizing: after the values for
-                        // AfterValue, or at x 1 or y 1 for AfterHeader.
+                        // AfterValue, or just before the values in X or at y 1 for AfterHeader.
                         switch (sel.unitPlacementType)
                         {
                             case WBSelection.UnitPlacementType.AfterValue:
@@ -835,7 +835,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                     case 1:
                                         for (int j = 0; j < variationsInY; ++j)
                                         {
-                                            orienter.SetXY(1, yOffset + j);
+                                            orienter.SetXY(xOffset - 1, yOffset + j);
                                             awr = ws.Cells[cornerRow0 + orienter.Row, cornerCol0 + orienter.Col];
                                             mustRelease(awr);
                                             awr.Value2 = uom;
@@ -1066,7 +1066,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                 {
                                     case 1:
                                         for (int i = 0; i < variationsInY; ++i)
-                                            dbg_data[1, yOffset + i] = uom;
+                                            dbg_data[xOffset - 1, yOffset + i] = uom;
                                         break;
                                     case 2:
                                         for (int i = 0; i < variationsInX; ++i)
@@ -1162,9 +1162,9 @@ namespace CAPE_OPEN_Thermo.Dialogs
                 finally
                 {
                     mute = false; // if accidentally left on
+                    // Releases the COM objects registered with mustRelease during this pass.
+                    ReleaseCOMObjects();
                 }
-                // Releases the COM objects registered with mustRelease during this pass.
-                ReleaseCOMObjects();
             }
         }
 
