@@ -31,11 +31,11 @@ namespace CAPE_OPEN_Thermo
             Globals.ThisAddIn = this;
             if (double.Parse(Application.Version, CultureInfo.InvariantCulture) >= 15)
             {
-                selectionProvider = new Office2013WindowSelectionProviderProvider();
+                selectionProvider = new Office2013WindowSelectionProvider();
             }
             else
             {
-                selectionProvider = new Office2010WindowSelectionProviderProvider();
+                selectionProvider = new Office2010WindowSelectionProvider();
             }
         }
 

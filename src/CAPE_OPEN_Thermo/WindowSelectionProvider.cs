@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Office.Core;
-using static System.Windows.Forms.AxHost;
 namespace CAPE_OPEN_Thermo
 {
     /// <summary>
@@ -40,7 +39,7 @@ namespace CAPE_OPEN_Thermo
     /// Keeps one selection per workbook, keyed by the workbook's IUnknown pointer, so that
     /// different wrappers of one workbook map to the same entry. The window is ignored.
     /// </summary>
-    class Office2010WindowSelectionProviderProvider : WindowSelectionProvider
+    class Office2010WindowSelectionProvider : WindowSelectionProvider
     {
         Dictionary<IntPtr, WBSelection> wbSelection = new Dictionary<IntPtr, WBSelection>();
 
@@ -73,7 +72,7 @@ namespace CAPE_OPEN_Thermo
         }
     }
 
-    class Office2013WindowSelectionProviderProvider : WindowSelectionProvider
+    class Office2013WindowSelectionProvider : WindowSelectionProvider
     {
         Dictionary<int, Dictionary<IntPtr, WBSelection>> wbSelection = new Dictionary<int, Dictionary<IntPtr, WBSelection>>();
 
