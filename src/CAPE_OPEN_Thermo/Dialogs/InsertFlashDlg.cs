@@ -550,15 +550,15 @@ namespace CAPE_OPEN_Thermo.Dialogs
                     int headerWidth = numCols;
                     int headerHeight = numRows;
 
-                    int headerRow;
+                    int unitPlacementOptions;
 
-                    // headerRow is the number of unit placement choices offered. With headers all
-                    // names in unitPlacementTypeNames are listed, and without them only the first
-                    // two. A header takes one row, and in matrix layout also one column for the
-                    // phase labels.
+                    // unitPlacementOptions is the number of unit placement choices offered. With
+                    // headers all names in unitPlacementTypeNames are listed, and without them
+                    // only the first two. A header takes one row, and in matrix layout also one
+                    // column for the phase labels.
                     if (sel.phaseEquilbriumHeader)
                     {
-                        headerRow = WBSelection.unitPlacementTypeNames.Length;
+                        unitPlacementOptions = WBSelection.unitPlacementTypeNames.Length;
 
                         dataRow++;
                         headerHeight++;
@@ -571,23 +571,23 @@ namespace CAPE_OPEN_Thermo.Dialogs
                     }
                     else
                     {
-                        headerRow = 2;
+                        unitPlacementOptions = 2;
                     }
 
                     sel.unitPlacementType = (WBSelection.UnitPlacementType)unitPlacementList.SelectedIndex;
                     // The placement list is refilled only when its length has to change, and a
                     // choice beyond the new length falls back to NoUnit.
-                    if (unitPlacementList.Items.Count != headerRow)
+                    if (unitPlacementList.Items.Count != unitPlacementOptions)
                     {
                         // fix combo box
 
-                        if ((int)sel.unitPlacementType >= headerRow)
+                        if ((int)sel.unitPlacementType >= unitPlacementOptions)
                         {
                             sel.unitPlacementType = WBSelection.UnitPlacementType.NoUnit;
                         }
 
                         unitPlacementList.Items.Clear();
-                        for (int i = 0; i < headerRow; i++)
+                        for (int i = 0; i < unitPlacementOptions; i++)
                         {
                             unitPlacementList.Items.Add(WBSelection.unitPlacementTypeNames[i]);
                         }
@@ -851,25 +851,25 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                 // phase element is shared by every header in this phase block.
                                 for (int phaseIndex = 1; phaseIndex < sel.phaseListItems.Length; phaseIndex++)
                                 {
-                                    HeaderFormatterElement eipIndex;
+                                    HeaderFormatterElement phaseElement;
                                     if (apply)
                                     {
                                         HeaderFormatterElementFormula ffe = new HeaderFormatterElementFormula(HeaderFormatterElementType.Phase, "CapeOpenPhases");
                                         ffe.addStringArg(sel.selectedPackage);
                                         ffe.addArg();
                                         ffe.addArg(phaseIndex);
-                                        eipIndex = ffe;
+                                        phaseElement = ffe;
                                     }
                                     else
                                     {
-                                        eipIndex = new HeaderFormatterElementString(HeaderFormatterElementType.Phase, sel.phaseListItems[phaseIndex]);
+                                        phaseElement = new HeaderFormatterElementString(HeaderFormatterElementType.Phase, sel.phaseListItems[phaseIndex]);
                                     }
 
                                     if (includePhaseFraction)
                                     {
                                         HeaderFormatter h = sel.GetHeaderFormatter(apply);
                                         h.add(new HeaderFormatterElementString(HeaderFormatterElementType.Property, "Phase fraction"));
-                                        h.add(eipIndex);
+                                        h.add(phaseElement);
                                         headers[hi++] = h;
                                     }
                                     if (includeComposition)
@@ -889,7 +889,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                             {
                                                 h.add(new HeaderFormatterElementString(HeaderFormatterElementType.Compound, sel.compoundListItems[compIndex + 1]));
                                             }
-                                            h.add(eipIndex);
+                                            h.add(phaseElement);
                                             headers[hi++] = h;
                                         }
                                     }
@@ -899,7 +899,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                         {
                                             HeaderFormatter h = sel.GetHeaderFormatter(apply);
                                             h.add(new HeaderFormatterElementString(HeaderFormatterElementType.Property, propItem.description));
-                                            h.add(eipIndex);
+                                            h.add(phaseElement);
                                             headers[hi++] = h;
                                         }
                                         else
@@ -908,7 +908,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                             {
                                                 HeaderFormatter h = sel.GetHeaderFormatter(apply);
                                                 h.add(new HeaderFormatterElementString(HeaderFormatterElementType.Property, propItem.description));
-                                                h.add(eipIndex);
+                                                h.add(phaseElement);
                                                 if (apply)
                                                 {
                                                     HeaderFormatterElementFormula ffe = new HeaderFormatterElementFormula(HeaderFormatterElementType.Compound, "CapeOpenCompounds");
@@ -988,19 +988,19 @@ namespace CAPE_OPEN_Thermo.Dialogs
                         }
                     }
 
-                    // Despite its name, this holds the logical row for the unit strings, and 0
-                    // means no unit row. AfterValue puts them just below the data, for example row
-                    // 1 + 3 = 4. AfterHeader puts them in row 1, directly under the header. Row 0
-                    // never holds units, so 0 can safely mean none.
-                    int unitsWriteColumn = 0;
+                    // The logical row for the unit strings, and 0 means no unit row. AfterValue
+                    // puts them just below the data, for example row 1 + 3 = 4. AfterHeader puts
+                    // them in row 1, directly under the header. Row 0 never holds units, so 0 can
+                    // safely mean none.
+                    int unitsWriteRow = 0;
 
                     switch (sel.unitPlacementType)
                     {
                         case WBSelection.UnitPlacementType.AfterValue:
-                            unitsWriteColumn = dataRow + numRows;
+                            unitsWriteRow = dataRow + numRows;
                             break;
                         case WBSelection.UnitPlacementType.AfterHeader:
-                            unitsWriteColumn = 1;
+                            unitsWriteRow = 1;
                             break;
                         case WBSelection.UnitPlacementType.NoUnit:
                             break;
@@ -1191,13 +1191,13 @@ namespace CAPE_OPEN_Thermo.Dialogs
                             }
                         }
 
-                        if (unitsWriteColumn != 0)
+                        if (unitsWriteRow != 0)
                         {
                             for (int i = 0; i < numCols; i++)
                             {
                                 if (!String.IsNullOrEmpty(units[i]))
                                 {
-                                    o.SetXY(dataColumn + i, unitsWriteColumn);
+                                    o.SetXY(dataColumn + i, unitsWriteRow);
                                     Range unitCell = sheet.Cells[topRow + o.Row, leftColumn + o.Col];
                                     mustRelease(unitCell);
                                     unitCell.FormulaLocal = units[i];
@@ -1331,13 +1331,13 @@ namespace CAPE_OPEN_Thermo.Dialogs
                             }
                         }
 
-                        if (unitsWriteColumn != 0)
+                        if (unitsWriteRow != 0)
                         {
                             for (int i = 0; i < numCols; i++)
                             {
                                 if (!String.IsNullOrEmpty(units[i]))
                                 {
-                                    results[dataColumn + i, unitsWriteColumn] = units[i];
+                                    results[dataColumn + i, unitsWriteRow] = units[i];
                                 }
                             }
                         }
