@@ -161,12 +161,7 @@ namespace Microsoft.Office.Interop.Excel
         }
     }
 
-    public interface _Worksheet
-    {
-        RangeSpan Range { get; }
-    }
-
-    public class Worksheet : _Worksheet
+    public class Worksheet
     {
         internal class Cell
         {

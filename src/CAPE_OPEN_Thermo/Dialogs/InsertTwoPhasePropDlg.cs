@@ -462,8 +462,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                 // Built only after all header and unit slots are counted, since its RowCount and
                 // ColCount size both the preview and the final selection.
                 Orienter orienter = sel.getOrienter(colsInData, rowsInData, transposed.Checked);
-                string s;
-                s = (string)propertyList.SelectedItem;
+                propName = (string)propertyList.SelectedItem;
                 bool applyUnitInProperty = false;
                 bool applyUnitInGeneralHeader = false;
                 bool applyUnitInPropHeader = false;
@@ -565,7 +564,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                         // the sheet references.
                         FormulaFormatter ff = new FormulaFormatter("CapeOpenTwoPhaseProperty", true);
                         ff.addStringArg(sel.selectedPackage);
-                        ff.addStringArg(s);
+                        ff.addStringArg(propName);
                         ff.addStringArg(phase1Name);
                         ff.addStringArg(phase2Name);
                         ff.addArg(temperatureFormula.Text);
@@ -658,7 +657,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                     HeaderFormatter hdf = sel.GetHeaderFormatter(true);
                                     if (applyUnitInProperty)
                                     {
-                                        hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.Property, s));
+                                        hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.Property, propName));
                                         if(sel.includePhaseInHeader)
                                         {
                                             hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.Phase, phase1Name));
@@ -756,7 +755,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                 // Matrix property names are split at '.', with property1 labelling
                                 // the Y headers at x 0 and property2 the X headers at y 0. A name
                                 // without '.' makes properties[1] throw.
-                                string[] properties = s.Split('.');
+                                string[] properties = propName.Split('.');
                                 string property1 = properties[0];
                                 string property2 = properties[1];
                                 for (int iHeader = 0; iHeader < nCompounds; ++iHeader)
@@ -802,7 +801,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                             else
                             {
                                 HeaderFormatter hdf = sel.GetHeaderFormatter();
-                                hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.Property, s));
+                                hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.Property, propName));
                                 if (sel.includePhaseInHeader)
                                 {
                                     hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.Phase, phase1Name));
@@ -861,7 +860,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                         if (insideMatrixUnits)
                         {
                             HeaderFormatter hdf2 = sel.GetHeaderFormatter();
-                            hdf2.add(new HeaderFormatterElementString(HeaderFormatterElementType.Property, s));
+                            hdf2.add(new HeaderFormatterElementString(HeaderFormatterElementType.Property, propName));
                             if (sel.includePhaseInHeader)
                             {
                                 hdf2.add(new HeaderFormatterElementString(HeaderFormatterElementType.Phase, phase1Name));
@@ -876,13 +875,13 @@ namespace CAPE_OPEN_Thermo.Dialogs
                         // the orienter's far cell.
                         Range byr = ws.Cells[cornerRow0 + orienter.RowCount - 1, cornerCol0 + orienter.ColCount - 1];
                         mustRelease(byr);
-                        Range awrR = ((_Worksheet)ws).Range[corner0, byr];
+                        Range awrR = ws.Range[corner0, byr];
                         mustRelease(awrR);
                         awrR.Select();
                     }
                     else
                     {
-                        object[,] dbg_data = new object[rowsInData, colsInData];
+                        object[,] previewData = new object[rowsInData, colsInData];
                         // Expected value count is nCompounds to the power omittedDropdowns,
                         // doubled for both-phase derivatives. For 3 compounds, a pair property and
                         // both phases, that is 9 × 2 = 18.
@@ -893,10 +892,10 @@ namespace CAPE_OPEN_Thermo.Dialogs
                             nelements *= 2;
 
                         // Requested horizontally to get one flat list, since the layout is done
-                        // here through dbg_data and the orienter. Transposition is passed only
+                        // here through previewData and the orienter. Transposition is passed only
                         // outside a matrix; for a matrix the orienter alone transposes the
                         // preview.
-                        object tempRes = services.CapeOpenTwoPhaseProperty(sel.selectedPackage, s, phase1Name, phase2Name, tval, pval, comp1, comp2,
+                        object tempRes = services.CapeOpenTwoPhaseProperty(sel.selectedPackage, propName, phase1Name, phase2Name, tval, pval, comp1, comp2,
                             sel.compositionMassBasis ? "mass" : "mole", PropertyOrientation.Orientation_Horizontal,
                             derivativePhase.SelectedIndex, transposed.Checked && !matrixOrientation, true);
                         // A string result is an error message from the calculation.
@@ -909,19 +908,19 @@ namespace CAPE_OPEN_Thermo.Dialogs
                         // result.
                         if (res.Length != nelements)
                             throw new Exception("invalid data count");
-                        // Values fill dbg_data[x, y], the same X, Y space the offsets refer to.
+                        // Values fill previewData[x, y], the same X, Y space the offsets refer to.
                         switch (omittedDropdowns)
                         {
                             case 0:
                             case 1: // vector valued - need to distribute in one direction
                                 for (int i = 0; i < variationsInX; ++i)
-                                    dbg_data[xOffset + i, yOffset] = (double)res[i];
+                                    previewData[xOffset + i, yOffset] = res[i];
                                 break;
                             case 2:
                                 if (crossProduct)
                                 { // Nseries matOnly
                                     for (int i = 0; i < variationsInX; ++i)
-                                        dbg_data[xOffset + i, yOffset] = (double)res[i];
+                                        previewData[xOffset + i, yOffset] = res[i];
                                 }
                                 else
                                 { // 1 series matOnly
@@ -930,7 +929,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                     for (int row = 0; row < nCompounds; ++row)
                                     {
                                         for (int col = 0; col < nCompounds; ++col)
-                                            dbg_data[xOffset + row, yOffset + col] = (double)res[pos++];
+                                            previewData[xOffset + row, yOffset + col] = res[pos++];
                                     }
                                     // The phase 2 block follows the phase 1 block along X.
                                     if (propertyHasDerivatives && derivativePhase.SelectedIndex == 0)
@@ -938,7 +937,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                         for (int row = 0; row < nCompounds; ++row)
                                         {
                                             for (int col = 0; col < nCompounds; ++col)
-                                                dbg_data[xOffset + row + nCompounds, yOffset + col] = (double)res[pos++];
+                                                previewData[xOffset + row + nCompounds, yOffset + col] = res[pos++];
                                         }
                                     }
                                 }
@@ -955,7 +954,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                 HeaderFormatter hdf = sel.GetHeaderFormatter();
                                 if (applyUnitInProperty)
                                 {
-                                    hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.Property, s));
+                                    hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.Property, propName));
                                     if (sel.includePhaseInHeader)
                                     {
                                         hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.Phase, phase1Name));
@@ -979,7 +978,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                 if (uomInHeader)
                                     hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.UnitOfMeasure, uom));
                                 // Compound headers go at y 0, past any property slot in X.
-                                dbg_data[xOffset + i, 0] = hdf.ToString();
+                                previewData[xOffset + i, 0] = hdf.ToString();
                             }
                             if (matrixOrientation)
                             {
@@ -991,7 +990,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                     hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.Compound, sel.compoundListItems[i + 1]));
                                     if (uomInHeader)
                                         hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.UnitOfMeasure, uom));
-                                    dbg_data[0, yOffset + i] = hdf.ToString();
+                                    previewData[0, yOffset + i] = hdf.ToString();
                                 }
                             }
                         }
@@ -999,7 +998,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                         {
                             if (matrixOrientation)
                             {
-                                string[] properties = s.Split('.');
+                                string[] properties = propName.Split('.');
                                 string property1 = properties[0];
                                 string property2 = properties[1];
                                 if (transposed.Checked)
@@ -1020,7 +1019,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                     if (sel.unitPlacementType == WBSelection.UnitPlacementType.InHeader && unitAxisAfterHeader == 1)
                                         hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.UnitOfMeasure, uom));
                                     hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.Compound, sel.compoundListItems[i + 1]));
-                                    dbg_data[0, yOffset + i] = hdf.ToString();
+                                    previewData[0, yOffset + i] = hdf.ToString();
                                     hdf = sel.GetHeaderFormatter();
                                     if (sel.unitPlacementType == WBSelection.UnitPlacementType.InHeader && unitAxisAfterHeader == 2)
                                         hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.UnitOfMeasure, uom));
@@ -1028,14 +1027,14 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                     if (propertyHasDerivatives)
                                         hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.DerivPhase, derivativePhase.SelectedIndex == 2 ? phase2Name : phase1Name));
                                     hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.Compound, sel.compoundListItems[i + 1]));
-                                    dbg_data[xOffset + i, 0] = hdf.ToString();
+                                    previewData[xOffset + i, 0] = hdf.ToString();
                                     if (propertyHasDerivatives && derivativePhase.SelectedIndex == 0)
                                     {
                                         hdf = sel.GetHeaderFormatter();
                                         hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.Property, property2));
                                         hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.DerivPhase, phase2Name));
                                         hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.Compound, sel.compoundListItems[i + 1]));
-                                        dbg_data[xOffset + i + nCompounds, 0] = hdf.ToString();
+                                        previewData[xOffset + i + nCompounds, 0] = hdf.ToString();
                                     }
                                 }
                             }
@@ -1043,7 +1042,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                             {
                                 // not matrix
                                 HeaderFormatter hdf = sel.GetHeaderFormatter();
-                                hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.Property, s));
+                                hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.Property, propName));
                                 if (sel.includePhaseInHeader)
                                 {
                                     hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.Phase, phase1Name));
@@ -1051,7 +1050,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                 }
                                 if (sel.unitPlacementType == WBSelection.UnitPlacementType.InHeader && unitAxisAfterHeader == 1)
                                     hdf.add(new HeaderFormatterElementString(HeaderFormatterElementType.UnitOfMeasure, uom));
-                                dbg_data[0, yOffset] = hdf.ToString();
+                                previewData[0, yOffset] = hdf.ToString();
                             }
                         }
 
@@ -1059,18 +1058,18 @@ namespace CAPE_OPEN_Thermo.Dialogs
                         {
                             case WBSelection.UnitPlacementType.AfterValue:
                                 for (int i = 0; i < variationsInY; ++i)
-                                    dbg_data[xOffset + variationsInX, yOffset + i] = uom;
+                                    previewData[xOffset + variationsInX, yOffset + i] = uom;
                                 break;
                             case WBSelection.UnitPlacementType.AfterHeader:
                                 switch (unitAxisAfterHeader)
                                 {
                                     case 1:
                                         for (int i = 0; i < variationsInY; ++i)
-                                            dbg_data[xOffset - 1, yOffset + i] = uom;
+                                            previewData[xOffset - 1, yOffset + i] = uom;
                                         break;
                                     case 2:
                                         for (int i = 0; i < variationsInX; ++i)
-                                            dbg_data[xOffset + i, 1] = uom;
+                                            previewData[xOffset + i, 1] = uom;
                                         break;
                                 }
                                 break;
@@ -1080,13 +1079,13 @@ namespace CAPE_OPEN_Thermo.Dialogs
                         if (insideMatrixUnits)
                         {
                             HeaderFormatter hdf2 = sel.GetHeaderFormatter();
-                            hdf2.add(new HeaderFormatterElementString(HeaderFormatterElementType.Property, s));
+                            hdf2.add(new HeaderFormatterElementString(HeaderFormatterElementType.Property, propName));
                             if (sel.includePhaseInHeader)
                             {
                                 hdf2.add(new HeaderFormatterElementString(HeaderFormatterElementType.Phase, phase1Name));
                                 hdf2.add(new HeaderFormatterElementString(HeaderFormatterElementType.Phase2, phase2Name));
                             }
-                            dbg_data[0, 0] = hdf2.ToString();
+                            previewData[0, 0] = hdf2.ToString();
                         }
 
                         // Columns are rebuilt on every pass because the block width changes with
@@ -1109,7 +1108,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
                                 // significant digits, so 101325.4 appears as 101325, and unfilled
                                 // slots stay empty.
                                 orienter.SetRowCol(i, j);
-                                object d = dbg_data[orienter.X,orienter.Y];
+                                object d = previewData[orienter.X,orienter.Y];
                                 row[j] = (d is double) ? ((double)d).ToString("G6") : d;
                             }
                             exampleData.Rows.Add(row);
@@ -1133,7 +1132,7 @@ namespace CAPE_OPEN_Thermo.Dialogs
 
                             Range byr = ws.Cells[cornerRow0 + orienter.RowCount - 1, cornerCol0 + orienter.ColCount - 1];
                             mustRelease(byr);
-                            Range awrR = ((_Worksheet)ws).Range[corner0, byr];
+                            Range awrR = ws.Range[corner0, byr];
                             mustRelease(awrR);
                             awrR.Select();
                         }
