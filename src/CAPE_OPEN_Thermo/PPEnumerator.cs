@@ -100,7 +100,7 @@ namespace CAPE_OPEN_Thermo
                         var k2 = k1.OpenSubKey("Implemented Categories");
                         if (k2 != null)
                         {
-                            for (int i = 0; i < 2; i++)
+                            for (int i = 0; i < tlist.Count; i++)
                             {
                                 if (k2.OpenSubKey(idlist[i]) != null)
                                 {
